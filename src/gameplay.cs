@@ -107,6 +107,7 @@ public class gameplay : MonoBehaviour
 		}
 
 		ObjControls = GameObject.Find("controlsUI").GetComponent<controls>();
+		ObjControls.targetTime = targetTime;
 		dispLevel = GameObject.Find ("CamUI/txt_Level").GetComponent<TextMesh> ();
 
 		// Level objects are named from 1 while selectedLevel counts from 0, hence the +1.
@@ -185,6 +186,17 @@ public class gameplay : MonoBehaviour
 	{
 		// Returns early while stopped or counting down.
 		if(isGameStopped || isCountDown){return;}
+		// Ends the level once: the truck at or past the finish clears it, no time left fails it.
+		if(vehicle.transform.position.x >= finishlPos.transform.position.x)
+		{
+			isGameStopped = true;
+			ShowGameCleared();
+		}
+		else if(ObjControls.tsTimeLeft <= TimeSpan.Zero)
+		{
+			isGameStopped = true;
+			Showgameover(0);
+		}
 	}
 
 	public Vehicle2D vehicle {
