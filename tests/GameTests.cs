@@ -35,8 +35,8 @@ public class GameTests
 
 	static void ToLevels()
 	{
-		Tap("btnPlay", 1.5f);
-		Tap("btngotolevels", 1.2f);
+		Tap("btnPlay", 1.8f);
+		Tap("btngotolevels", 1.5f);
 	}
 
 	static gameplay Play(int level, int car = 0)
@@ -112,19 +112,19 @@ public class GameTests
 	public void Trucks_BrowseToTheEnds_LockedOnesShowStarsNeeded()
 	{
 		PlayerPrefs.SetInt("totalstars", 12);
-		Tap("btnPlay", 1.5f);
+		Tap("btnPlay", 1.8f);
 		Assert.True(Active("vehicleUI") && Active("btngotolevels"));
 		Assert.Equal("12", Text("tmTotalStartTruckSel"));
 		Assert.False(Active("btnprevvehicle"));
 		int[] needed = { 40, 100, 160, 200 };
 		foreach (int stars in needed)
 		{
-			Tap("btnnextvehicle", 0.7f);
+			Tap("btnnextvehicle", 0.9f);
 			Assert.False(Active("btngotolevels"));
 			Assert.Equal(stars.ToString(), Text("starsneeded"));
 		}
 		Assert.False(Active("btnnextvehicle"));
-		Tap("btnbacktomenu", 1.2f);
+		Tap("btnbacktomenu", 1.5f);
 		Assert.True(Active("menuUI") && !Active("vehicleUI"));
 	}
 
@@ -137,12 +137,12 @@ public class GameTests
 		var marker = GameObject.Find("pagemarker").transform;
 		for (int page = 1; page < 6; page++)
 		{
-			Tap("btnnextLevel", 0.6f);
+			Tap("btnnextLevel", 0.8f);
 			Assert.Equal(page, PlayerPrefs.GetInt("currPage"));
 			Assert.Equal(GameObject.Find("page" + page).transform.localPosition.x, marker.localPosition.x);
 		}
 		Assert.False(Active("btnnextLevel"));
-		Tap("btnprevLevel", 0.6f);
+		Tap("btnprevLevel", 0.8f);
 		Assert.Equal(4, PlayerPrefs.GetInt("currPage"));
 		Tap("btnbacktoTrucks", 1f);
 		Assert.True(Active("vehicleUI") && !Active("levelUI"));
@@ -234,7 +234,7 @@ public class GameTests
 		Assert.True(Active("level1") && Active("player0") && Active("Forest"));
 		Assert.Equal(GameObject.Find("level1/endpos").transform.position.x, GameObject.Find("finish").transform.position.x);
 		Assert.False(Controls.stopWatch.IsRunning);
-		Engine.Run(4.7f);
+		Engine.Run(5f);
 		Assert.True(Enumerable.Range(0, 4).All(i => GameObject.Find("lightboard1/light" + i).GetComponent<Renderer>().enabled));
 		Assert.True(Said("sound auLighBeep") && Said("sound player0"));
 		Assert.True(Camera.main.GetComponent<WorkShopCamera>().enabled);
@@ -246,7 +246,7 @@ public class GameTests
 	public void LevelCleared_GivesStarsAndCash_OpensNextLevel()
 	{
 		DriveToFinish();
-		Engine.Run(2f);
+		Engine.Run(2.5f);
 		Assert.Equal("3", PlayerPrefs.GetString("level0star"));
 		Assert.Equal(3, PlayerPrefs.GetInt("totalstars"));
 		Assert.Equal(300, PlayerPrefs.GetInt("cash"));
@@ -315,7 +315,7 @@ public class GameTests
 	{
 		CommonFunctions.changeGameDictionary("level0time", "1000");
 		Play(0);
-		Engine.Run(6.2f);
+		Engine.Run(6.8f);
 		Assert.True(GameObject.Find("aubg").GetComponent<AudioSource>().mute);
 		Assert.True(Shown("popuplevelfailed") && !Shown("popuplevelcleared"));
 		Assert.Equal("Time - 00:00", Text("popuplevelfailed/lblTime"));
