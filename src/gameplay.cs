@@ -111,7 +111,7 @@ public class gameplay : MonoBehaviour
 		dispLevel = GameObject.Find ("CamUI/txt_Level").GetComponent<TextMesh> ();
 
 		// Level objects are named from 1 while selectedLevel counts from 0, hence the +1.
-		GameObject epos = GameObject.Find("level"+(main.selectedLevel+1).ToString()+"/endpos").gameObject;
+		GameObject epos = GameObject.Find("level"+(main.selectedLevel+1).ToString()+"/endpos");
 		finishlPos.transform.position = epos.transform.position;
 
 		_vehicle = GameObject.Find ("player"+main.selectedCar.ToString()).GetComponent<Vehicle2D> ();
@@ -212,7 +212,6 @@ public class gameplay : MonoBehaviour
 
 	public void processButtonsDown(ObserverTouch source)
 	{
-		string btnname = source.TouchCollider.name;
 		GameObject go = source.TouchCollider.gameObject;
 		// Swaps in the pressed material for feedback; the release handler restores matBtnNormal.
 		go.GetComponent<Renderer>().material = matBtnPress;
@@ -350,8 +349,7 @@ public class gameplay : MonoBehaviour
 		if(savedstar < cntStars)
 		{
 			CommonFunctions.changeGameDictionary("level"+main.selectedLevel+"star",cntStars.ToString());
-			int x = cntStars - savedstar;
-			PlayerPrefs.SetInt("totalstars",PlayerPrefs.GetInt("totalstars") + x);
+			PlayerPrefs.SetInt("totalstars",PlayerPrefs.GetInt("totalstars") + cntStars - savedstar);
 		}
 		tmGOCash.text = addCashAmount.ToString();
 		PlayerPrefs.SetInt("cash",PlayerPrefs.GetInt("cash")+ addCashAmount);
@@ -367,7 +365,6 @@ public class gameplay : MonoBehaviour
 
 		GameObject.Find("popuplevelcleared/lblScore").GetComponent<TextMesh>().text = "Score\n" + tmGOCash.text;
 		GameObject.Find("popuplevelcleared/lblTotalscore").GetComponent<TextMesh>().text = "TotalScore\n"+ PlayerPrefs.GetInt("cash");
-		double totalseconds = (ObjControls.targetTime - ObjControls.tsTimeLeft.TotalSeconds);
 		// targetTime is taken here as milliseconds while tsTimeLeft is subtracted in those units
 		// too; with targetTime 60000 and 15 s left, the label shows 00:45.
 		TimeSpan tstime=TimeSpan.FromMilliseconds((ObjControls.targetTime - ObjControls.tsTimeLeft.TotalMilliseconds));

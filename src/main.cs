@@ -92,7 +92,7 @@ public class main : MonoBehaviour
 		if (PlayerPrefs.HasKey("GameSound") == false) {
 			PlayerPrefs.SetInt ("GameSound", 1);
 		}
-		blnSound = PlayerPrefs.GetInt("GameSound") == 1 ? true : false;
+		blnSound = PlayerPrefs.GetInt("GameSound") == 1;
 		if (blnSound) {
 			AudioListener.volume = 1;
 			trBtnSound.FindChild ("img").GetComponent < Renderer > ().material = matsoundon;
@@ -177,7 +177,6 @@ public class main : MonoBehaviour
 	#region All Button Events
 	public void processButtonsDown(ObserverTouch source) 
 	{
-		string btnName = source.TouchCollider.name;
 		GameObject obj = source.TouchCollider.gameObject;
 		obj.GetComponent<Renderer> ().material = matBtnPress;
 		CommonFunctions.PlaySound (auButton);
@@ -279,7 +278,7 @@ public class main : MonoBehaviour
 			gamestatus = GameStatus.carselection;
 			goLevelUI.SetActive(false);
 			iTween.RotateTo(gameObject,iTween.Hash("y" ,20, "time", .5f,"easetype", iTween.EaseType.linear,"islocal",true,"ignoretimescale",true,"oncompleteparams",goVehicleUI,"oncomplete","gopos1","oncompletetarget", gameObject));
-			iTween.MoveTo(gameObject,iTween.Hash("x",21.7f,"y",2.9,"z",0.78 ,"time", .5f * 1 , "ignoretimescale",true,"easetype", iTween.EaseType.linear,"oncompleteparams",goVehicleUI,"oncomplete","showTrucks","oncompletetarget", gameObject));
+			iTween.MoveTo(gameObject,iTween.Hash("x",21.7f,"y",2.9,"z",0.78 ,"time", .5f, "ignoretimescale",true,"easetype", iTween.EaseType.linear,"oncompleteparams",goVehicleUI,"oncomplete","showTrucks","oncompletetarget", gameObject));
 		}
 		else if (btnName == "btnnextLevel") {
 			if (nextPage < CommonFunctions.totalLevelPages - 1) {
@@ -434,7 +433,6 @@ public class main : MonoBehaviour
 	#region Popup Methods
 	public void PopupButtonsDown(ObserverTouch source) 
 	{
-		string btnName = source.TouchCollider.name;
 		GameObject obj = source.TouchCollider.gameObject;
 		obj.GetComponent<Renderer> ().material = matBtnPress;
 		CommonFunctions.PlaySound (auButton);
